@@ -57,7 +57,6 @@ namespace ZENLEREX.WebService
 			}
 			if(refusal == null)
 				return true;
-			result = new DataSet();
 			result.Tables.Add("Exception").Columns.Add("Message");
 			result.Tables["Exception"].Rows.Add(refusal);
 			return false;
