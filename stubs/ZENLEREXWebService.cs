@@ -30,10 +30,12 @@ namespace ZENLEREX.WebService
 			switch(request.DataSetName)
 			{
 				case "Kf_StartCheck_WareHouse":
-					refusal = StartCheckWareHouse(Value(request.Tables["QueryCondition"], "FieldName", "Maker"), result);
+					StartCheckWareHouse(Value(request.Tables["QueryCondition"], "FieldName", "Maker"), result);
+					refusal = null;
 					break;
 				case "Kf_EndCheck_WareHouse":
-					refusal = EndCheckWareHouse(Value(request.Tables["QueryCondition"], "FieldName", "Maker"), result);
+					EndCheckWareHouse(Value(request.Tables["QueryCondition"], "FieldName", "Maker"), result);
+					refusal = null;
 					break;
 				case "Kf_StartCheck_Check":
 					refusal = DisposeWareHouse(command, w => null, w => w["StartCheck"] = "True");
@@ -62,19 +64,18 @@ namespace ZENLEREX.WebService
 			return false;
 		}
 
-		private string StartCheckWareHouse(string maker, DataSet result)
+		private void StartCheckWareHouse(string maker, DataSet result)
 		{
 			IEnumerable<DataRow> wareHouses = WareHouses(maker);
 			result.Tables.Add(WareHouseTable("DisposeWareHouseNo", wareHouses.Where(w => (string)w["StartCheck"] != "True")));
 			result.Tables.Add(WareHouseTable("DisposeWareHouseYes", wareHouses.Where(w => (string)w["StartCheck"] == "True")));
-			return null;
 		}
 
 		/// <summary>
 		/// A warehouse's open period follows its latest closing. The current period is the earliest
 		/// open one among the warehouses whose opening is closed, the closed period the latest closed one.
 		/// </summary>
-		private string EndCheckWareHouse(string maker, DataSet result)
+		private void EndCheckWareHouse(string maker, DataSet result)
 		{
 			List<DataRow> wareHouses = WareHouses(maker).Where(w => (string)w["StartCheck"] == "True").ToList();
 			int now = wareHouses.Count == 0 ? -1 : wareHouses.Min(w => Latest(w) + 1);
@@ -85,7 +86,6 @@ namespace ZENLEREX.WebService
 				result.Tables.Add(PeriodTable("NowKjQj", now));
 			if(check >= 0)
 				result.Tables.Add(PeriodTable("CheckKjQj", check));
-			return null;
 		}
 
 		/// <summary>
