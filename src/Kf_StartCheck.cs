@@ -63,7 +63,7 @@ namespace ZENLEREX.Client.Kf
 			this.AllSelectButton.BtnStyle = ZENLEREX.Win.UserControl.emunType.XPStyle.Word;
 			this.AllSelectButton.Location = new System.Drawing.Point(52, 86);
 			this.AllSelectButton.Name = "AllSelectButton";
-			this.AllSelectButton.OperationState = 0;
+			this.AllSelectButton.OperationState = StaticVariable.TagDataState.Browse;
 			this.AllSelectButton.StateAdd = false;
 			this.AllSelectButton.StateBrowse = false;
 			this.AllSelectButton.StateUpdate = false;
@@ -78,7 +78,7 @@ namespace ZENLEREX.Client.Kf
 			this.AllClearButton.BtnStyle = ZENLEREX.Win.UserControl.emunType.XPStyle.Word;
 			this.AllClearButton.Location = new System.Drawing.Point(132, 36);
 			this.AllClearButton.Name = "AllClearButton";
-			this.AllClearButton.OperationState = 0;
+			this.AllClearButton.OperationState = StaticVariable.TagDataState.Browse;
 			this.AllClearButton.StateAdd = false;
 			this.AllClearButton.StateBrowse = false;
 			this.AllClearButton.StateUpdate = false;
