@@ -190,10 +190,10 @@ namespace ZENLEREX.Client.Kf
             CommandInfo.Rows.Add(new object[] { "KjYear", sCKjYear });
             CommandInfo.Rows.Add(new object[] { "Period", sCPeriod});
 
-            DataSet myClass = new AccessDataSet().CreatInDataSet("Kf_EndCheck_NoCheck");
-			myClass.Tables.Add( CommandInfo );
+            DataSet RequestDataSet = new AccessDataSet().CreatInDataSet("Kf_EndCheck_NoCheck");
+			RequestDataSet.Tables.Add( CommandInfo );
             DataSet RetDataSet = null;
-            if (StaticVariable.sZENLEREXWebService.Execute(myClass, ref RetDataSet))
+            if (StaticVariable.sZENLEREXWebService.Execute(RequestDataSet, ref RetDataSet))
 			{
                 MessageWindow.Show("恢复结帐完毕！", StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 // Reloads both grids so the reopened warehouses move from the closed list back to
@@ -209,7 +209,7 @@ namespace ZENLEREX.Client.Kf
 			}
 			// These DataSets are created for this one call and disposed here. RetDataSet is
 			// checked because it can stay null.
-			CommandInfo.Dispose();myClass.Dispose();
+			CommandInfo.Dispose();RequestDataSet.Dispose();
 			if (RetDataSet != null) RetDataSet.Dispose();
 		}
 
@@ -251,10 +251,10 @@ namespace ZENLEREX.Client.Kf
             CommandInfo.Rows.Add(new object[] { "KjYear", sKjYear });
             CommandInfo.Rows.Add(new object[] { "Period", sPeriod });
 
-            DataSet myClass = new AccessDataSet().CreatInDataSet("Kf_EndCheck_Check");
-			myClass.Tables.Add( CommandInfo );
+            DataSet RequestDataSet = new AccessDataSet().CreatInDataSet("Kf_EndCheck_Check");
+			RequestDataSet.Tables.Add( CommandInfo );
             DataSet RetDataSet = null;
-            if (StaticVariable.sZENLEREXWebService.Execute(myClass, ref RetDataSet))
+            if (StaticVariable.sZENLEREXWebService.Execute(RequestDataSet, ref RetDataSet))
 			{
                 MessageWindow.Show("结帐完毕！", StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 // Reloads so closed warehouses leave the open list and show under the closed tab.
@@ -266,7 +266,7 @@ namespace ZENLEREX.Client.Kf
       MessageWindow.Show( RetDataSet.Tables[ "Exception" ].Rows[ 0 ][ "Message" ].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error );
       RefreshGrid();
 			}
-			CommandInfo.Dispose();myClass.Dispose();
+			CommandInfo.Dispose();RequestDataSet.Dispose();
 			if (RetDataSet != null) RetDataSet.Dispose();	
 		}
 
