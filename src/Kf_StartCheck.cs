@@ -140,16 +140,16 @@ namespace ZENLEREX.Client.Kf
 
 				// The service reads the warehouse list from a single Name/Value row named
 				// "WareHouse".
-				DataTable sh=new DataTable("DisposeWareHouse");
-				sh.Columns.Add("Name",Type.GetType("System.String"));
-				sh.Columns.Add("Value",Type.GetType("System.String"));
-				sh.Rows.Add(new string[]{"WareHouse",WareHouse});
+				DataTable CommandInfo=new DataTable("DisposeWareHouse");
+				CommandInfo.Columns.Add("Name",Type.GetType("System.String"));
+				CommandInfo.Columns.Add("Value",Type.GetType("System.String"));
+				CommandInfo.Rows.Add(new string[]{"WareHouse",WareHouse});
 
 				AccessDataSet Ads = new AccessDataSet();
 				// This request name selects the reopen operation; OkButton_Click sends the close
 				// operation instead.
 				DataSet Rds=Ads.CreatInDataSet("Kf_StartCheck_NoCheck");
-				Rds.Tables.Add(sh);
+				Rds.Tables.Add(CommandInfo);
 				DataSet DomeResult = null;
 				if (StaticVariable.sZENLEREXWebService.Execute(Rds,ref DomeResult) )
 				{
@@ -166,8 +166,8 @@ namespace ZENLEREX.Client.Kf
 					RefreshGrid();
 				}
 
-				if(sh != null)
-					sh.Dispose();
+				if(CommandInfo != null)
+					CommandInfo.Dispose();
 				if(Rds != null)
 					Rds.Dispose();
 				if(DomeResult != null)
@@ -208,15 +208,15 @@ namespace ZENLEREX.Client.Kf
 					return;
 				}
 
-				DataTable sh=new DataTable("DisposeWareHouse");
-				sh.Columns.Add("Name",Type.GetType("System.String"));
-				sh.Columns.Add("Value",Type.GetType("System.String"));
-				sh.Rows.Add(new string[]{"WareHouse",WareHouse});
+				DataTable CommandInfo=new DataTable("DisposeWareHouse");
+				CommandInfo.Columns.Add("Name",Type.GetType("System.String"));
+				CommandInfo.Columns.Add("Value",Type.GetType("System.String"));
+				CommandInfo.Rows.Add(new string[]{"WareHouse",WareHouse});
 
 				AccessDataSet Ads = new AccessDataSet();
 				// This request name selects the close operation.
 				DataSet Rds=Ads.CreatInDataSet("Kf_StartCheck_Check");
-				Rds.Tables.Add(sh);
+				Rds.Tables.Add(CommandInfo);
 				DataSet DomeResult = null;
 				if (StaticVariable.sZENLEREXWebService.Execute(Rds,ref DomeResult) )
 				{
@@ -229,8 +229,8 @@ namespace ZENLEREX.Client.Kf
 					RefreshGrid();
 				}
 
-				if(sh != null)
-					sh.Dispose();
+				if(CommandInfo != null)
+					CommandInfo.Dispose();
 				if(Rds != null)
 					Rds.Dispose();
 				if(DomeResult != null)
