@@ -150,8 +150,8 @@ namespace ZENLEREX.Client.Kf
 				// operation instead.
 				DataSet Rds=Ads.CreatInDataSet("Kf_StartCheck_NoCheck");
 				Rds.Tables.Add(CommandInfo);
-				DataSet DomeResult = null;
-				if (StaticVariable.sZENLEREXWebService.Execute(Rds,ref DomeResult) )
+				DataSet RetDataSet = null;
+				if (StaticVariable.sZENLEREXWebService.Execute(Rds,ref RetDataSet) )
 				{
 					MessageWindow.Show("恢复结帐完毕！",StaticVariable.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.Information);
 					// Both lists are reloaded after success and after failure, so the tabs show
@@ -162,7 +162,7 @@ namespace ZENLEREX.Client.Kf
 				{
 					// On failure the service returns the reason in the first row of its Exception
 					// table.
-					MessageWindow.Show(DomeResult.Tables["Exception"].Rows[0]["Message"].ToString().Trim(),StaticVariable.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.Error);
+					MessageWindow.Show(RetDataSet.Tables["Exception"].Rows[0]["Message"].ToString().Trim(),StaticVariable.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.Error);
 					RefreshGrid();
 				}
 
@@ -170,8 +170,8 @@ namespace ZENLEREX.Client.Kf
 					CommandInfo.Dispose();
 				if(Rds != null)
 					Rds.Dispose();
-				if(DomeResult != null)
-					DomeResult.Dispose();
+				if(RetDataSet != null)
+					RetDataSet.Dispose();
 
 			}
 		}	
@@ -217,15 +217,15 @@ namespace ZENLEREX.Client.Kf
 				// This request name selects the close operation.
 				DataSet Rds=Ads.CreatInDataSet("Kf_StartCheck_Check");
 				Rds.Tables.Add(CommandInfo);
-				DataSet DomeResult = null;
-				if (StaticVariable.sZENLEREXWebService.Execute(Rds,ref DomeResult) )
+				DataSet RetDataSet = null;
+				if (StaticVariable.sZENLEREXWebService.Execute(Rds,ref RetDataSet) )
 				{
 					MessageWindow.Show("结帐完毕！",StaticVariable.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.Information);
 					RefreshGrid();
 				}
 				else
 				{
-					MessageWindow.Show(DomeResult.Tables["Exception"].Rows[0]["Message"].ToString().Trim(),StaticVariable.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.Error);
+					MessageWindow.Show(RetDataSet.Tables["Exception"].Rows[0]["Message"].ToString().Trim(),StaticVariable.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.Error);
 					RefreshGrid();
 				}
 
@@ -233,8 +233,8 @@ namespace ZENLEREX.Client.Kf
 					CommandInfo.Dispose();
 				if(Rds != null)
 					Rds.Dispose();
-				if(DomeResult != null)
-					DomeResult.Dispose();
+				if(RetDataSet != null)
+					RetDataSet.Dispose();
 			}
 		}
 
@@ -335,24 +335,24 @@ namespace ZENLEREX.Client.Kf
 			DR["QueryConnectionType"]="3";
 			DT.Rows.Add(DR);
 			Ds.Tables.Add(DT);
-			DataSet DomeResult = null;
-			if (StaticVariable.sZENLEREXWebService.Execute(Ds,ref DomeResult))
+			DataSet RetDataSet = null;
+			if (StaticVariable.sZENLEREXWebService.Execute(Ds,ref RetDataSet))
 			{
 				// A grid is only rebound when the reply holds its table; otherwise it keeps its
 				// previous rows.
-				if (DomeResult.Tables["DisposeWareHouseNo"]!=null)
+				if (RetDataSet.Tables["DisposeWareHouseNo"]!=null)
 				{
-					gridNo.GridDataSource=DomeResult.Tables["DisposeWareHouseNo"];
+					gridNo.GridDataSource=RetDataSet.Tables["DisposeWareHouseNo"];
 				}
-				if (DomeResult.Tables["DisposeWareHouseYes"]!=null)
+				if (RetDataSet.Tables["DisposeWareHouseYes"]!=null)
 				{
-					gridYes.GridDataSource=DomeResult.Tables["DisposeWareHouseYes"];
+					gridYes.GridDataSource=RetDataSet.Tables["DisposeWareHouseYes"];
 				}
 			}
 			else
 			{
 				Ds.Dispose();
-				MessageWindow.Show(DomeResult.Tables["Exception"].Rows[0]["Message"].ToString().Trim(),StaticVariable.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.Error);
+				MessageWindow.Show(RetDataSet.Tables["Exception"].Rows[0]["Message"].ToString().Trim(),StaticVariable.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.Error);
 			}
 		}
 
